@@ -26,6 +26,7 @@ namespace Wetterwarner.Tests
         }
 
         readonly string _directory = Directory.CreateTempSubdirectory().FullName;
+        readonly string _dataFile;
         readonly TestConfiguration _configuration = new TestConfiguration { Token = "geheim" };
         readonly ForecastServerStub _server;
         readonly IUnityContainer _container;
@@ -33,13 +34,14 @@ namespace Wetterwarner.Tests
         public JobTests()
         {
             _configuration.DatabasePath = Path.Combine(_directory, "test.db");
+            _dataFile = Path.Combine(_directory, "data.json");
             WriteData("{'areas': [{'name': 'Ischgl', 'region': 'Tirol', 'land': 'AT'}, {'name': 'Zermatt', 'region': 'Wallis', 'land': 'CH'},"
                 + " {'name': 'Saalbach', 'region': 'Salzburg', 'land': 'AT'}], 'weather': {'Ischgl': 0, 'Zermatt': 2}}");
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            _server = new ForecastServerStub(port, Path.Combine(_directory, "data.json"), "geheim");
+            _server = new ForecastServerStub(port, _dataFile, "geheim");
             _container = AppStart.Start(new Uri($"http://127.0.0.1:{port}/"));
             // Only the configuration is the test's own: a database file in a temporary folder.
             _container.RegisterInstance<IConfiguration>(_configuration);
@@ -51,7 +53,7 @@ namespace Wetterwarner.Tests
             Directory.Delete(_directory, true);
         }
 
-        void WriteData(string json) => File.WriteAllText(Path.Combine(_directory, "data.json"), json.Replace('\'', '"'));
+        void WriteData(string json) => File.WriteAllText(_dataFile, json.Replace('\'', '"'));
 
         static string[] Names(IEnumerable<SkiGebiet> gebiete) => gebiete.Select(x => x.Name).OrderBy(x => x).ToArray();
 
