@@ -48,7 +48,7 @@ namespace Wetterwarner.Logic.Services
             {
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", _configuration.Token);
                 // No cancellation token here, so only the client's own timeout bounds this call.
-                using (var response = await httpClient.GetAsync($"/api/weather/{name}"))
+                using (var response = await httpClient.GetAsync($"/api/weather/{Uri.EscapeDataString(name)}"))
                 {
                     if (response.IsSuccessStatusCode)
                     {
