@@ -4,7 +4,7 @@ using System;
 namespace Wetterwarner.Logic.Interfaces
 {
     /// <summary>
-    /// Thread-safe wrapper around SqlLiteConnection
+    /// Thread-safe wrapper around SQLiteConnection
     /// </summary>
     public interface IDatabaseConnection
     {
