@@ -30,7 +30,7 @@ namespace Wetterwarner.Logic.Services
                 // the next call.
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", _configuration.Token);
                 // Relative path; the client from the factory needs a BaseAddress set.
-                using (var response = await httpClient.GetAsync($"/api/area/", cancellationToken))
+                using (var response = await httpClient.GetAsync("/api/area/", cancellationToken))
                 {
                     if (response.IsSuccessStatusCode)
                     {
